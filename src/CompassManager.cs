@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Threading;
 using Microsoft.Devices.Sensors;
 using Microsoft.Xna.Framework;
+using Point = System.Windows.Point;
 namespace CompassLibrary
 {
     /// <summary>
@@ -207,9 +208,9 @@ namespace CompassLibrary
             if (sumOfX != 0)
             {
                 // Atan covers only -90 to 90 degrees; adding pi for a negative X puts the angle in
-                // the left half. The result runs from -90 to 270 degrees, so 350 degrees comes out
-                // as -10.
-                double averageAngle = Math.Atan(sumOfY / sumOfX) + (sumOfX < 0 ? Math.PI : 0);   // 如果*x方向*目前方向為負數需加上pi，以免方向朝右 // average the direction. If the direction is negative, add pi so that it won't 
+                // the left half, and 2 pi for a negative Y in the right half, so the result runs
+                // from 0 to 360 degrees.
+                double averageAngle = Math.Atan(sumOfY / sumOfX) + (sumOfX < 0 ? Math.PI : sumOfY < 0 ? 2 * Math.PI : 0);   // 如果*x方向*目前方向為負數需加上pi，以免方向朝右 // average the direction. If the direction is negative, add pi so that it won't 
                 // turn right accidentally
                 Point averageHeadingPoint = new Point(Math.Cos(averageAngle), Math.Sin(averageAngle));  // 取得平均方向 // compute the average headings
                 // averageing several previous headings
@@ -226,9 +227,8 @@ namespace CompassLibrary
                     previousHeadings[previousHeadingsIndex++ % AverageValuesMax] = averageHeadingPoint;     // 用覆蓋方式紀錄 // replace elements in list with circle queue method
                 }
                 double headingInDegrees = MathHelper.ToDegrees((float)averageAngle);             // 轉換回度數       // Convert the average angle back to degrees
-                // The 3 degree dead band is measured on the -90..270 range, so a move across its
-                // ends (about -89 to 269) counts as a jump of about 358 and passes at once.
-                if (Math.Abs(headingInDegrees - nextHeading) > 3)                                // 如果與目前方向差異大於三才更新方向 // update the heading only when heading change is greater than 3 degree (Reduce the flicker and increase the smoothness of pointer display)
+                // The 3 degree dead band is measured around the circle, so 359 to 1 is a move of 2.
+                if (Math.Min(Math.Abs(headingInDegrees - nextHeading), 360 - Math.Abs(headingInDegrees - nextHeading)) > 3)                                // 如果與目前方向差異大於三才更新方向 // update the heading only when heading change is greater than 3 degree (Reduce the flicker and increase the smoothness of pointer display)
                 {
                     nextHeading = headingInDegrees;
                 }
