@@ -153,10 +153,11 @@ namespace CompassLibrary
             compass.CurrentValueChanged -= compass_CurrentValueChanged;
             compass.Calibrate -= compass_Calibrate;
             compass.Stop();
+            compass.Dispose();
             timer.Stop();
             UpdateCompassStatus(CompassStatus.Stopped, 0);
-            // Clearing the field lets the next Start build a fresh sensor. The averaging history
-            // and the calibrating flag are kept across a restart.
+            // The sensor is released, and clearing the field lets the next Start build a fresh one.
+            // The averaging history and the calibrating flag are kept across a restart.
             compass = null;
         }
         /// <summary>
@@ -186,7 +187,7 @@ namespace CompassLibrary
         /// <param name="e">Heading資料的資訊</param>
         private void compass_CurrentValueChanged(object sender, SensorReadingEventArgs<CompassReading> e)
         {
-            isDataValid = compass.IsDataValid;
+            isDataValid = ((Compass)sender).IsDataValid;
             // Both casts to float make MathHelper's float overloads usable; they cost some
             // precision. A heading of 90 becomes 270 here.
             double reverseHeading = 360 - (float)e.SensorReading.TrueHeading;       // 因為指南針默認會逆時針方向，這裡要取反 // make the clock more clock
@@ -277,10 +278,14 @@ namespace CompassLibrary
         /// <param name="e">校正過程的資訊</param>
         private void compass_Calibrate(object sender, CalibrationEventArgs e)
         {
-            calibrating = true;
-            // Raised right away from the sensor callback, not on a timer tick; the next tick
-            // replaces it with Calibrating or CalibrationCompleted.
-            UpdateCompassStatus(CompassStatus.RequiresCalibration, nextHeading);
+            // The sensor calls this on its own thread, so the flag and the status are handed to the
+            // UI thread, where the timer ticks; the next tick replaces it with Calibrating or
+            // CalibrationCompleted.
+            Deployment.Current.Dispatcher.BeginInvoke(() =>
+            {
+                calibrating = true;
+                UpdateCompassStatus(CompassStatus.RequiresCalibration, nextHeading);
+            });
         }
         /// <summary>
         /// 當指南針狀態或方向度數發生更新時發生

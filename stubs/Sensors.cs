@@ -41,7 +41,7 @@ namespace Microsoft.Devices.Sensors
     /// <summary>
     /// The phone's compass.
     /// </summary>
-    public class Compass
+    public class Compass : IDisposable
     {
         private static readonly List<Compass> started = new List<Compass>();
         /// <summary>
@@ -128,6 +128,13 @@ namespace Microsoft.Devices.Sensors
             {
                 started.Remove(this);
             }
+        }
+        /// <summary>
+        /// Releases the sensor; it gets no more readings.
+        /// </summary>
+        public void Dispose()
+        {
+            Stop();
         }
     }
 }

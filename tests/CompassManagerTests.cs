@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using Microsoft.Devices.Sensors;
@@ -123,11 +124,20 @@ namespace CompassLibrary.Tests
         public void CalibrationRunsUntilFinished()
         {
             CompassManager manager = CreateManager();
+            bool? requestOnUiThread = null;
+            manager.CompassStatusUpdated += (sender, e) =>
+            {
+                if (e.CompassStatus == CompassStatus.RequiresCalibration)
+                {
+                    requestOnUiThread = Deployment.Current.Dispatcher.CheckAccess();
+                }
+            };
             manager.Start();
             Compass.ReportReading(90, 20);
             WaitFor(CompassStatus.CollectingData, 270);
             Compass.RequestCalibration();
             WaitFor(CompassStatus.RequiresCalibration, 270);
+            Assert.True(requestOnUiThread);
             WaitFor(CompassStatus.Calibrating, 270);
             Compass.ReportReading(90, 10);
             WaitFor(CompassStatus.CalibrationCompleted, 270);
